@@ -49,6 +49,27 @@ namespace Dordavo.Tests
         }
 
         [Fact]
+        public void ProcessDataAsyncKeepsEveryGoodFrameInOrder()
+        {
+            var first = RDat("0001");
+            var second = RDat("0002");
+            var badCrc = (byte[])first.Clone();
+            badCrc[badCrc.Length - 2] = (byte)(badCrc[badCrc.Length - 2] == '0' ? '1' : '0');
+            var both = new[] { "RDAT 0001", "RDAT 0002" };
+
+            // Chunks queued back to back, before the loop wakes.
+            Assert.Equal(new[] { "RDAT 0001" }, Receive(1, first.Take(3).ToArray(), first.Skip(3).Take(4).ToArray(), first.Skip(7).ToArray()));
+            // A stray byte, then a frame.
+            Assert.Equal(new[] { "RDAT 0001" }, Receive(1, new byte[] { 0x55 }.Concat(first).ToArray()));
+            // Two frames in one chunk.
+            Assert.Equal(both, Receive(2, first.Concat(second).ToArray()));
+            // A broken CRC, then a good frame.
+            Assert.Equal(new[] { "RDAT 0002" }, Receive(1, badCrc.Concat(second).ToArray()));
+            // A frame with the STX of the next, then the rest of the next.
+            Assert.Equal(both, Receive(2, first.Concat(second.Take(1)).ToArray(), second.Skip(1).ToArray()));
+        }
+
+        [Fact]
         public void QueryReturnsTheAnswerOrTimesOut()
         {
             var port = new FakePort();
@@ -154,6 +175,31 @@ namespace Dordavo.Tests
         private static string Text(byte[] bytes)
         {
             return Encoding.ASCII.GetString(bytes);
+        }
+
+        /// <summary>
+        /// Raises the chunks before the receive loop starts, then collects what reaches the handler.
+        /// </summary>
+        private static List<string> Receive(int expected, params byte[][] chunks)
+        {
+            var port = new FakePort();
+            var processor = new ProtocolProcessor(port, NewStack());
+            var handler = new RecordingHandler();
+            foreach (var chunk in chunks)
+            {
+                port.Raise(chunk);
+            }
+            var received = new List<string>();
+            using (var cancel = new CancellationTokenSource())
+            {
+                processor.ProcessDataAsync(handler, cancel.Token);
+                while (received.Count < expected && handler.Received.TryTake(out var item, 2000))
+                {
+                    received.Add(item);
+                }
+                cancel.Cancel();
+            }
+            return received;
         }
 
         /// <summary>

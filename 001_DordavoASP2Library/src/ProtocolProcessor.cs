@@ -53,7 +53,9 @@ namespace Dordavo.ASP2.Library
             while (!cancellationToken.IsCancellationRequested)
             {
                 MessageBase message = null;
-                var iterator = new Iterator<byte[]>(bytes.ToArray());
+                // One spare byte after the buffer lets the iterator step past the last byte read,
+                // so its index is the count of bytes the parse went through.
+                var iterator = new Iterator<byte[]>(bytes.Concat(new byte[1]).ToArray());
                 var result = this.protocolStack.Read(ref message, iterator, bytes.Count);
                 if (result == ProtocolResult.Success)
                 {
@@ -62,9 +64,7 @@ namespace Dordavo.ASP2.Library
                     message.Dispatch(handler);
                     receivedMessages.Enqueue(message);
                     messageReceivedEvent.Set();
-                    // The stack leaves the iterator on the last byte it consumed, so one is added
-                    // to get a count.
-                    var consumedBytes = iterator.CurrentIndex + 1;
+                    var consumedBytes = iterator.CurrentIndex;
                     bytes.RemoveRange(0, consumedBytes);
                 }
                 else if (result == ProtocolResult.NotEnoughData)
@@ -77,11 +77,10 @@ namespace Dordavo.ASP2.Library
                     if (!cancellationToken.IsCancellationRequested)
                     {
                         // Reset comes before the dequeue, so a chunk arriving afterwards sets the
-                        // event again and is not missed. Only one chunk is taken per wakeup, and
-                        // the loop comes back for the rest.
+                        // event again and is not missed. Every queued chunk is taken per wakeup.
                         dataReceivedEvent.Reset();
                         byte[] newBytes;
-                        if (this.concurrentQueue.TryDequeue(out newBytes))
+                        while (this.concurrentQueue.TryDequeue(out newBytes))
                         {
                             bytes.AddRange(newBytes);
                         }
@@ -92,7 +91,7 @@ namespace Dordavo.ASP2.Library
                 {
                     // On a CRC, protocol or unknown-id error, the bytes the parse reached are
                     // dropped so the next pass starts later in the stream.
-                    var consumedBytes = iterator.CurrentIndex + 1;
+                    var consumedBytes = iterator.CurrentIndex;
                     bytes.RemoveRange(0, consumedBytes);
                     Logger.Trace(result.ToString() + " Remove consumedBytes: " + consumedBytes.ToString());
                 }
