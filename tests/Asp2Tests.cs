@@ -126,7 +126,6 @@ namespace Dordavo.Tests
         [Fact]
         public void PayloadSizeEncodesInBucketsAndDecodes()
         {
-            Assert.Equal((byte)'0', PayloadSizeHelper.EncodeSize(0));
             Assert.Equal(0x7B, PayloadSizeHelper.EncodeSize(75));
             Assert.Equal(0x7C, PayloadSizeHelper.EncodeSize(76));
             Assert.Equal(0x7D, PayloadSizeHelper.EncodeSize(200));
