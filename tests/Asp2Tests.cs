@@ -142,6 +142,7 @@ namespace Dordavo.Tests
         [InlineData("XECR012344D4B\u0003", ProtocolResult.ProtocolError)]
         [InlineData("\u0002ECR012344D", ProtocolResult.NotEnoughData)]
         [InlineData("\u0002ECR012344D4C\u0003", ProtocolResult.CrcError)]
+        [InlineData("\u0002ECR012344DXB\u0003", ProtocolResult.ProtocolError)]
         [InlineData("\u0002ECX012344D4B\u0003", ProtocolResult.UnknownMessageId)]
         public void StackReadJudgesTheFrame(string frame, ProtocolResult expected)
         {

@@ -18,13 +18,20 @@ namespace Dordavo.ASP2.Library.Fields
 
 
             // Convert the four ASCII bytes to a sixteen bit value
-            for (int i = 0; i < this.Length; i++)
+            try
             {
-                // Each step shifts in four bits. The value is not reset first, so earlier bits
-                // shift past bit 15 and are dropped after four digits. A non-hex character throws
-                // here instead of returning ProtocolError.
-                this.Value = (UInt16)((this.Value << 4) | HexByteHelper.GetRawValue(iterator.Current));
-                iterator.MoveNext();
+                for (int i = 0; i < this.Length; i++)
+                {
+                    // Each step shifts in four bits. The value is not reset first, so earlier bits
+                    // shift past bit 15 and are dropped after four digits. A non-hex character
+                    // throws inside GetRawValue, and that exception becomes ProtocolError.
+                    this.Value = (UInt16)((this.Value << 4) | HexByteHelper.GetRawValue(iterator.Current));
+                    iterator.MoveNext();
+                }
+            }
+            catch (System.ArgumentOutOfRangeException)
+            {
+                return ProtocolResult.ProtocolError;
             }
             return ProtocolResult.Success;
         }
