@@ -67,6 +67,9 @@ namespace Dordavo.Tests
             Assert.Equal(new[] { "RDAT 0002" }, Receive(1, badCrc.Concat(second).ToArray()));
             // A frame with the STX of the next, then the rest of the next.
             Assert.Equal(both, Receive(2, first.Concat(second.Take(1)).ToArray(), second.Skip(1).ToArray()));
+            // A 256-byte payload, whose size byte names the 256 bucket.
+            var big = new string('A', 256);
+            Assert.Equal(new[] { "RDAT " + big }, Receive(1, RDat(big)));
         }
 
         [Fact]

@@ -9,10 +9,7 @@ namespace Dordavo.ASP2.Library.Messages
 
         public override MessageType MessageType { get; } = MessageType.RDAT;
 
-        /// <summary>
-        /// The byte cast wraps lengths of 256 and over, so 300 bytes reports as 44.
-        /// </summary>
-        public override int PayloadLength => (byte)(this.RawData.Length);
+        public override int PayloadLength => this.RawData.Length;
 
         public byte[] RawData { get; set; } = new byte[0];
 
