@@ -84,6 +84,9 @@ namespace Dordavo.Tests
 
                 Assert.Throws<TimeoutException>(() => processor.Query(read, 200));
 
+                // A message parsed before the query is not its answer.
+                port.Raise(RDat("0001"));
+                Thread.Sleep(100);
                 port.Answer = RDat("001A");
                 var answer = Assert.IsType<RDatMessage>(processor.Query(read));
                 Assert.Equal("001A", Text(answer.RawData));

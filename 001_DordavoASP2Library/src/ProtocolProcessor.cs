@@ -158,20 +158,28 @@ namespace Dordavo.ASP2.Library
         /// <summary>
         /// The reply is whichever message the listener parses next after this send, so unrelated
         /// traffic can be returned as the response. The listener must be running, or this always
-        /// times out.
+        /// times out. A message the stack cannot encode is not sent, and throws.
         /// </summary>
         public virtual MessageBase Query(MessageBase messageToSend, int timeout = 1500)
         {
             var bytes = new List<byte>();
             var result = this.protocolStack.Write(messageToSend, bytes);
+            if (result != ProtocolResult.Success)
+            {
+                throw new ApplicationException(String.Format("Could not encode the message: {0}", result));
+            }
             var strbuilder = new StringBuilder();
             foreach (var b in bytes)
             {
                 strbuilder.AppendFormat("0x{0:X2} ", b);
             }
             Logger.Trace("Sending: {0}", strbuilder.ToString());
-            // Reset comes before Send, so a signal left over from an earlier message does not
-            // satisfy this wait.
+            // Messages parsed before this send are dropped, and Reset comes before Send, so
+            // neither an earlier message nor its signal satisfies this wait.
+            MessageBase earlier;
+            while (this.receivedMessages.TryDequeue(out earlier))
+            {
+            }
             this.messageReceivedEvent.Reset();
             this.asp2SerialPortService.Send(bytes.ToArray());
             if (messageReceivedEvent.WaitOne(timeout))
