@@ -14,7 +14,7 @@ namespace Dordavo.SmartDoorServiceTool.Library.Validations
             {
                 AddMessage(notification, I18n.Validations.InvalidFilename);
             }
-            else if (!Regex.IsMatch(filename, @"(?:.*)_[Vv](?<Major>\d+).(?<Minor>\d+).(?<Rev>\d+).hex"))
+            else if (!Regex.IsMatch(filename, @"(?:.*)_[Vv](?<Major>\d+)\.(?<Minor>\d+)\.(?<Rev>\d+)\.hex$"))
             {
                 // A name like door_v1.2.3.hex passes this pattern.
                 AddMessage(notification, I18n.Validations.InvalidFirmwareFileName);
