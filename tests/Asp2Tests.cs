@@ -79,14 +79,17 @@ namespace Dordavo.Tests
             var processor = new ProtocolProcessor(port, NewStack());
             using (var cancel = new CancellationTokenSource())
             {
-                processor.ProcessDataAsync(new RecordingHandler(), cancel.Token);
+                var handler = new RecordingHandler();
+                processor.ProcessDataAsync(handler, cancel.Token);
                 var read = new RComMessage();
 
                 Assert.Throws<TimeoutException>(() => processor.Query(read, 200));
 
-                // A message parsed before the query is not its answer.
+                // A message parsed before the query is not its answer. The handler sees it just
+                // before it is queued, so the short sleep lets the queueing finish.
                 port.Raise(RDat("0001"));
-                Thread.Sleep(100);
+                Assert.True(handler.Received.TryTake(out _, 2000));
+                Thread.Sleep(50);
                 port.Answer = RDat("001A");
                 var answer = Assert.IsType<RDatMessage>(processor.Query(read));
                 Assert.Equal("001A", Text(answer.RawData));
