@@ -21,7 +21,7 @@ namespace Dordavo.Tests
             var port = new FakePort();
             var message = new RComMessage();
             message.SourceAddress.Value = 0x45;
-            message.DestinationAddress.Value = 0x43;
+            message.DestinationAddress.Value = (byte)Asp2Address.Bdi;
             message.ObjectAddress.Value = 0x1234;
 
             new ProtocolProcessor(port, NewStack()).SendMessage(message);

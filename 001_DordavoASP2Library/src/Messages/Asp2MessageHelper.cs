@@ -14,7 +14,7 @@ namespace Dordavo.ASP2.Library.Messages
         public static MessageBase CreateBdiResetMessage(BdiCommandValues resetCommand)
         {
             var message = (WComMessage)MessageFactory.CreateMessage(MessageType.WCOM);
-            message.DestinationAddress.Value = 0x43; // BDI
+            message.DestinationAddress.Value = (byte)Asp2Address.Bdi;
             message.SourceAddress.Value = 0x45; // Computer
 
             var objAddress = new UInt16Field { Value = 0x1404 };
