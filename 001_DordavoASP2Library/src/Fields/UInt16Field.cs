@@ -38,13 +38,13 @@ namespace Dordavo.ASP2.Library.Fields
 
         protected override ProtocolResult WriteBytes(IList<byte> byteList)
         {
-            UInt16 hlp = this.Value;
-            for (int i = 0; i < 4; i++)
+            UInt16 shiftedValue = this.Value;
+            for (int i = 0; i < this.Length; i++)
             {
                 // Takes the top nibble, then shifts left so the next nibble moves into place.
-                byte digit = HexByteHelper.GetAsciiValue((byte)((hlp & 0xf000) >> 12));
+                byte digit = HexByteHelper.GetAsciiValue((byte)((shiftedValue & 0xf000) >> 12));
                 byteList.Add(digit);
-                hlp = (UInt16)(hlp << 4);
+                shiftedValue = (UInt16)(shiftedValue << 4);
             }
 
             return ProtocolResult.Success;

@@ -20,8 +20,8 @@ namespace Dordavo.ASP2.Library.Layers
         protected override ProtocolResult ReadBytes(ref MessageBase message, Iterator<byte[]> iterator,
             int remainingLength)
         {
-            RawByteField valueFromStream = new RawByteField();
-            ProtocolResult result = valueFromStream.Read(iterator, remainingLength);
+            RawByteField startOfTextFromStream = new RawByteField();
+            ProtocolResult result = startOfTextFromStream.Read(iterator, remainingLength);
             if (result != ProtocolResult.Success)
             {
                 return result;
@@ -29,36 +29,36 @@ namespace Dordavo.ASP2.Library.Layers
 
             // A first byte other than STX fails the whole read as a protocol error. No resync to a
             // later STX is attempted.
-            if (valueFromStream.Value != startOfTextControlChar.Value)
+            if (startOfTextFromStream.Value != startOfTextControlChar.Value)
             {
                 return ProtocolResult.ProtocolError;
             }
 
-            remainingLength -= valueFromStream.Length;
+            remainingLength -= startOfTextFromStream.Length;
 
             // The clone marks where the inner layer starts, so the bytes it used can be counted
             // afterwards.
-            var tmpIterator = iterator.Clone();
+            var innerStartIt = iterator.Clone();
             result = ReadNextLayer(ref message, iterator, remainingLength);
             if (result != ProtocolResult.Success)
             {
                 return result;
             }
 
-            int nrOfItems = tmpIterator.Distance(iterator);
+            int nrOfItems = innerStartIt.Distance(iterator);
             // Example: with 10 bytes left after STX and an inner layer that used 8, the ETX read
             // gets 2.
             int remainingBytes = remainingLength - nrOfItems;
 
-            RawByteField valueFromStream2 = new RawByteField();
-            result = valueFromStream2.Read(iterator, remainingBytes);
+            RawByteField endOfTextFromStream = new RawByteField();
+            result = endOfTextFromStream.Read(iterator, remainingBytes);
             if (result != ProtocolResult.Success)
             {
                 return result;
             }
 
             // Success is returned only when the byte after the inner layer is ETX.
-            if (valueFromStream2.Value != endOfTextControlChar.Value)
+            if (endOfTextFromStream.Value != endOfTextControlChar.Value)
             {
                 return ProtocolResult.ProtocolError;
             }
