@@ -84,7 +84,6 @@ namespace Dordavo.ASP2.Library
                         {
                             bytes.AddRange(newBytes);
                         }
-                        newBytes = null;
                     }
                 }
                 else
@@ -96,7 +95,6 @@ namespace Dordavo.ASP2.Library
                     Logger.Trace(result.ToString() + " Remove consumedBytes: " + consumedBytes.ToString());
                 }
                 await Task.Delay(1, cancellationToken);
-                message = null;
 
             }
         }

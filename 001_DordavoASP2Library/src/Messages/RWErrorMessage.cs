@@ -14,7 +14,7 @@ namespace Dordavo.ASP2.Library.Messages
         protected override ProtocolResult ReadBytes(Iterator<byte[]> iterator, int remainingLength)
         {
             // The decoded size is not used; the body is always one UInt16 error code.
-            var payloadSize = PayloadSizeHelper.DecodePayloadSize(iterator.Current);
+            PayloadSizeHelper.DecodePayloadSize(iterator.Current);
             iterator.MoveNext();
 
             return this.ErrorCode.Read(iterator, remainingLength);

@@ -12,7 +12,7 @@ namespace Dordavo.ASP2.Library.Messages
         protected override ProtocolResult ReadBytes(Iterator<byte[]> iterator, int remainingLength)
         {
             // The size byte is consumed but not checked; the message carries no body.
-            var payloadSize = PayloadSizeHelper.DecodePayloadSize(iterator.Current);
+            PayloadSizeHelper.DecodePayloadSize(iterator.Current);
             iterator.MoveNext();
             return ProtocolResult.Success;
         }
