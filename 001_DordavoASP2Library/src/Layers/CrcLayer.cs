@@ -16,7 +16,7 @@ namespace Dordavo.ASP2.Library.Layers
         {
         }
 
-        protected override ProtocolResult ReadBytes(ref Dordavo.ASP2.Library.Messages.MessageBase message, Iterator<byte[]> iterator, int remainingLength)
+        protected override ProtocolResult ReadBytes(ref MessageBase message, Iterator<byte[]> iterator, int remainingLength)
         {
             var crcField = new UInt16Field();
             if (remainingLength < crcField.Length)
@@ -51,7 +51,7 @@ namespace Dordavo.ASP2.Library.Layers
             return ProtocolResult.Success;
         }
 
-        protected override ProtocolResult WriteBytes(Dordavo.ASP2.Library.Messages.MessageBase message, System.Collections.Generic.IList<byte> byteList)
+        protected override ProtocolResult WriteBytes(MessageBase message, System.Collections.Generic.IList<byte> byteList)
         {
             // Only bytes written by inner layers are covered, not anything already in the list.
             var payloadStartIndex = byteList.Count;

@@ -13,7 +13,7 @@ namespace Dordavo.ASP2.Library.Layers
         /// Peeks at the type byte to choose the message class, then parses from the original
         /// position so that addresses are read too.
         /// </summary>
-        protected override ProtocolResult ReadBytes(ref Dordavo.ASP2.Library.Messages.MessageBase message, Iterator<byte[]> iterator, int remainingLength)
+        protected override ProtocolResult ReadBytes(ref MessageBase message, Iterator<byte[]> iterator, int remainingLength)
         {
             var messageTypeField = new RawByteField();
             // First two bytes are source and destination address, so skip them
@@ -46,7 +46,7 @@ namespace Dordavo.ASP2.Library.Layers
         /// <summary>
         /// No next layer is called; this layer is always innermost.
         /// </summary>
-        protected override ProtocolResult WriteBytes(Dordavo.ASP2.Library.Messages.MessageBase message, System.Collections.Generic.IList<byte> byteList)
+        protected override ProtocolResult WriteBytes(MessageBase message, IList<byte> byteList)
         {
             return message.Write(byteList);
         }

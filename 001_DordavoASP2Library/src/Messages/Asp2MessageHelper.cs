@@ -1,5 +1,4 @@
 using Dordavo.ASP2.Library.Fields;
-using Dordavo.ASP2.Library.Messages;
 using System.Collections.Generic;
 using System.Text;
 

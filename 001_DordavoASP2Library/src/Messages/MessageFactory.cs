@@ -11,7 +11,7 @@ namespace Dordavo.ASP2.Library.Messages
         /// </summary>
         public static MessageBase CreateMessage(MessageType messageType)
         {
-            System.Type type = null;
+            Type type = null;
             try
             {
                 type = typeLookupTable[messageType];

@@ -8,7 +8,7 @@ namespace Dordavo.ASP2.Library.Messages
         public override MessageType MessageType { get; } = MessageType.RCOM;
         public override int PayloadLength { get; } = 0;
 
-        public Dordavo.ASP2.Library.Fields.UInt16Field ObjectAddress { get; } = new UInt16Field();
+        public UInt16Field ObjectAddress { get; } = new UInt16Field();
         /// <summary>
         /// The size byte must decode to 0; any other value is rejected as ProtocolError before the
         /// address is read.
